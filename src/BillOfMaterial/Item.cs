@@ -133,7 +133,7 @@ namespace BillOfMaterial
             if (string.IsNullOrEmpty(eagleValue))
                 resistorVal = "*";
             else
-                resistorVal = param[0];
+                resistorVal = eagleValue;
 
 
             switch(this.category.e)

@@ -1,0 +1,50 @@
+namespace Utils
+{
+    /// <summary>
+    /// Device category of a part, parsed from its reference designator prefix
+    /// </summary>
+    public class Category
+    {
+        public enum DevCategory
+        {
+            Capacitor,
+            Resistors,
+            Inductor,
+            Diode,
+            Other
+        }
+
+        public DevCategory e { get; private set; }
+
+        /// <summary>
+        /// Parse reference prefix without number, I.E. "C" of C12
+        /// </summary>
+        /// <param name="prefix"></param>
+        /// <returns></returns>
+        public static Category Parse(string prefix)
+        {
+            Category category = new Category();
+
+            switch (prefix)
+            {
+                case "C":
+                    category.e = DevCategory.Capacitor;
+                    break;
+                case "R":
+                    category.e = DevCategory.Resistors;
+                    break;
+                case "L":
+                    category.e = DevCategory.Inductor;
+                    break;
+                case "D":
+                    category.e = DevCategory.Diode;
+                    break;
+                default:
+                    category.e = DevCategory.Other;
+                    break;
+            }
+
+            return category;
+        }
+    }
+}
