@@ -62,6 +62,18 @@ namespace BillOfMaterial
 
                     bomLine++;
 
+                    //Skip blank line, report and skip row with less than six columns
+                    if (values.Length < 6)
+                    {
+                        if (values.Length > 1 || values[0].Trim().Length > 0)
+                        {
+                            errorMsg.Add("Řádka " + bomLine + ": řádka má méně než 6 sloupců");
+
+                            skiped++;
+                        }
+                        continue;
+                    }
+
                     //Parse values from csv file based on offcial Eagle CAD BOM ULP
                     //BOM ULP generates five column offcial bom file at file revision V04
                     string value = values[1].Trim();
@@ -121,7 +133,7 @@ namespace BillOfMaterial
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception e) { errorMsg.Add("Exception řádka " + bomLine + ": " + e.Message); }
 
             r.Close();
 

@@ -175,7 +175,7 @@ namespace BillOfMaterial
                     else
                         package = eaglePackage + "-";
 
-                    partNumber = "L" + package + "-" + resistorVal;
+                    partNumber = "L" + package + resistorVal;
                     break;
 
                 case Category.DevCategory.Diode:

@@ -36,14 +36,15 @@ namespace BillOfMaterial.Tests
         }
 
         [Fact]
-        public void ImportReadsRowsAndSkipsRowOfMissingStockItem()
+        public void ImportReadsRowsAndSkipsShortRowAndRowOfMissingStockItem()
         {
             int id = AddStockItem("GRM21BR71H104KA01", "Kondenzátor 100nF 50V X7R");
             string csv = "Project\nQty;Value;Device;Package;Parts;Id\n" +
                 "2;100n;C-EUC0805;C0805;C1, C2;\n" +
+                "1;10k;R-EUR0805\n" +
                 "1;10k;R-EUR0805;R0805;R1;\n" +
                 "1;100n;C-EUC0805;C0805;C3;" + id + "\n" +
-                "1;1u;C-EUC0805;C0805;C4;" + int.MaxValue + "\n";
+                "1;1u;C-EUC0805;C0805;C4;" + int.MaxValue + "\n\n";
 
             BomList bom = new BomList();
             Assert.True(bom.Import(new MemoryStream(Encoding.UTF8.GetBytes(csv))));
@@ -53,8 +54,10 @@ namespace BillOfMaterial.Tests
             Assert.Equal(2, bom.parts[0].quantity);
             Assert.Equal("RC0805-10k", bom.parts[1].stockIdName);
             Assert.Equal("Kondenzátor 100nF 50V X7R", bom.parts[2].description);
-            Assert.Equal(1, bom.skiped);
-            Assert.StartsWith("Řádka 6: ", Assert.Single(bom.errorMsg));
+            Assert.Equal(2, bom.skiped);
+            Assert.Equal(2, bom.errorMsg.Count);
+            Assert.Equal("Řádka 4: řádka má méně než 6 sloupců", bom.errorMsg[0]);
+            Assert.StartsWith("Řádka 7: ", bom.errorMsg[1]);
         }
 
         [Theory]
@@ -67,8 +70,8 @@ namespace BillOfMaterial.Tests
         [InlineData("R1", "0R", "MELF0204", "RC0204-0R")]
         [InlineData("R1", "1M", "0207/10", "R0207/10-1M")]
         [InlineData("R1", "", "R0805", "RC0805-*")]
-        [InlineData("L1", "10u", "L1210", "LC1210--10u")]
-        [InlineData("L1", "10u", "0805", "L0805--10u")]
+        [InlineData("L1", "10u", "L1210", "LC1210-10u")]
+        [InlineData("L1", "10u", "0805", "L0805-10u")]
         [InlineData("D1", "1N4148", "SOD80", "1N4148")]
         [InlineData("U1", "NE555", "DIL8", "NE555")]
         public void PartNumberIsMadeFromCategoryPackageAndValue(string reference, string value, string package, string expected)
