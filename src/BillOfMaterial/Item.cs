@@ -136,7 +136,7 @@ namespace BillOfMaterial
                 resistorVal = eagleValue;
 
 
-            switch(this.category.e)
+            switch(this.category.devCategory)
             {
                 case Category.DevCategory.Capacitor:
 

@@ -14,7 +14,7 @@ namespace Utils
             Other
         }
 
-        public DevCategory e { get; private set; }
+        public DevCategory devCategory { get; private set; }
 
         /// <summary>
         /// Parse reference prefix without number, I.E. "C" of C12
@@ -28,19 +28,19 @@ namespace Utils
             switch (prefix)
             {
                 case "C":
-                    category.e = DevCategory.Capacitor;
+                    category.devCategory = DevCategory.Capacitor;
                     break;
                 case "R":
-                    category.e = DevCategory.Resistors;
+                    category.devCategory = DevCategory.Resistors;
                     break;
                 case "L":
-                    category.e = DevCategory.Inductor;
+                    category.devCategory = DevCategory.Inductor;
                     break;
                 case "D":
-                    category.e = DevCategory.Diode;
+                    category.devCategory = DevCategory.Diode;
                     break;
                 default:
-                    category.e = DevCategory.Other;
+                    category.devCategory = DevCategory.Other;
                     break;
             }
 
