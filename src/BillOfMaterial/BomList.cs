@@ -97,27 +97,27 @@ namespace BillOfMaterial
                         //Split aditional string series by , character
                         string[] paramArray = param.ToString().Split(',');
 
-                        Item PartI = null;
+                        Item item = null;
 
                         if (string.IsNullOrEmpty(id) == false)
                         {
-                            int Id;
+                            int stockItemId;
 
-                            int.TryParse(id, out Id);
+                            int.TryParse(id, out stockItemId);
 
-                            if(Id > 0)
+                            if(stockItemId > 0)
                             {
-                                PartI = new Item(Id, paramArray);
-                                PartI.eaglePackage = package;
-                                PartI.eagleDevice = device;
-                                PartI.eagleValue = value;
+                                item = new Item(stockItemId, paramArray);
+                                item.eaglePackage = package;
+                                item.eagleDevice = device;
+                                item.eagleValue = value;
                             }
                         }
 
-                        if (PartI == null)
+                        if (item == null)
                             parts.Add(new Item(paramArray, value, device, package));
                         else
-                            parts.Add(PartI);
+                            parts.Add(item);
                     }
                     catch (ArgumentException e)
                     {
